@@ -68,7 +68,7 @@ namespace BuildLocalizationHelper
                 }
             }
 
-            catch (FileNotFoundException)
+            catch (Exception e) when (e is IOException || e is UnauthorizedAccessException) // missing file or folder, a folder given as a file, or another read error
             {
                 Console.WriteLine("Error: 1 or more file paths specified are not legal - Use --help for usage");
 

@@ -64,6 +64,14 @@ namespace BuildLocalizationHelper.Tests
             Assert.Contains("1 or more file paths specified are not legal", output);
             Assert.Null(result);
 
+            (output, result) = Run("a\n", "a,x\n", "-k", "keys.txt", "-t", Path.Combine("missing", "translations.csv"));
+            Assert.Contains("1 or more file paths specified are not legal", output);
+            Assert.Null(result);
+
+            (output, result) = Run("a\n", "a,x\n", "-k", ".", "-t", "translations.csv");
+            Assert.Contains("1 or more file paths specified are not legal", output);
+            Assert.Null(result);
+
             (output, result) = Run("a\n", "a,x\n", "-d", ";", "-k", "keys.txt");
             Assert.Contains("-k and -t options must be fulfilled", output);
             Assert.Null(result);
